@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Pictures : MonoBehaviour{
+	
+	void Start(){
+
+	}
+
+	void Update(){
+
+	}
+}
