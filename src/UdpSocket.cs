@@ -124,7 +124,7 @@ public sealed class UdpSocket
 		}
 		catch (SocketException exn)
 		{
-			if ((exn.SocketErrorCode == SocketError.MessageSize) || (exn.SocketErrorCode == SocketError.ConnectionRefused))
+			if ((exn.SocketErrorCode == SocketError.MessageSize) || (exn.SocketErrorCode == SocketError.ConnectionRefused) || (exn.SocketErrorCode == SocketError.Interrupted))
 			{
 				return;
 			}
