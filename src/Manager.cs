@@ -340,7 +340,7 @@ class Manager : MonoBehaviour
 			{
 				silent.Kill();
 			}
-			else
+			else if (normal != null)
 			{
 				normal.Kill();
 			}
