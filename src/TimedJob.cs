@@ -83,7 +83,9 @@ public sealed class TimedJob
 
 			if (wargs.TimeoutMilliseconds == 0)
 			{
+				wargs.StatusFlag = false;
 				wargs.Handler(wargs.Arguments);
+				return;
 			}
 
 			Thread.Sleep(wargs.TimeoutMilliseconds);
@@ -93,6 +95,7 @@ public sealed class TimedJob
 				return;
 			}
 
+			wargs.StatusFlag = false;
 			wargs.Handler(wargs.Arguments);
 		}
 		catch (ThreadAbortException) {}

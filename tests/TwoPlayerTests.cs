@@ -90,6 +90,21 @@ public class TwoPlayerTests : Play
 		socket.Close();
 	}
 
+	[Fact]
+	public void TimedJobCallsOnceAndStartsAgainWhenDone()
+	{
+		int calls = 0;
+		TimedJob job = new TimedJob();
+		job.Start(args => calls++, 0);
+		Thread.Sleep(100);
+		Assert.Equal(1, calls);
+		job.Start(args => calls++, 10);
+		Thread.Sleep(100);
+		job.Start(args => calls++, 0);
+		Thread.Sleep(100);
+		Assert.Equal(3, calls);
+	}
+
 	// Client: the host's light, a walk into the trigger and back, and a click on the chest.
 	private static Peer OpenChest()
 	{
