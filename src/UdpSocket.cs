@@ -82,7 +82,7 @@ public sealed class UdpSocket
 			catch { }
 		}
 
-		if ((process != null) && (process.IsAlive == true))
+		if ((process != null) && (process.IsAlive == true) && (process != Thread.CurrentThread))
 		{
 			try { process.Abort(); }
 			catch { }
@@ -104,7 +104,15 @@ public sealed class UdpSocket
 			int recSize = 0;
 			while (isAlive == true)
 			{
-				recSize = udpSocket.ReceiveFrom(buffer, 0, UdpSocket.maxDataSize, SocketFlags.None, ref sender);
+				try { recSize = udpSocket.ReceiveFrom(buffer, 0, UdpSocket.maxDataSize, SocketFlags.None, ref sender); }
+				catch (SocketException exn)
+				{
+					if ((exn.SocketErrorCode == SocketError.MessageSize) || (exn.SocketErrorCode == SocketError.ConnectionRefused))
+					{
+						continue;
+					}
+					throw;
+				}
 				if (recSize < 0)
 				{
 					Reset(true, "recSize");
@@ -128,7 +136,7 @@ public sealed class UdpSocket
 			{
 				return;
 			}
-			throw exn;
+			Reset(true, exn.ToString());
 		}
 		catch (Exception ex)
 		{
