@@ -69,11 +69,11 @@ class Manager : MonoBehaviour
 			{
 				if (isHost == false)
 				{
-					GUI.Box(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height / 2 - 25), 400f, 75f), Environment.NewLine + "Welcome to the Silent Hill...");
+					GUI.Box(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 25, 400f, 75f), Environment.NewLine + "Welcome to the Silent Hill...");
 				}
 				else
 				{
-					GUI.Box(new Rect((float)(Screen.width / 2 - 250), (float)(Screen.height / 2 - 25), 500f, 75f), Environment.NewLine + "Well done, your effort is appriciated. YOU GAVE US FRESH BLOOD..");
+					GUI.Box(new Rect(Screen.width / 2 - 250, Screen.height / 2 - 25, 500f, 75f), Environment.NewLine + "Well done, your effort is appriciated. YOU GAVE US FRESH BLOOD..");
 				}
 				movement.enabled = false;
 				headML.enabled = false;
@@ -92,8 +92,8 @@ class Manager : MonoBehaviour
 				switch (status)
 				{
 					case 0:
-						GUI.DrawTexture(new Rect((float)(Screen.width / 2 - 128 * 2), (float)(Screen.height / 2 - 128), 512f, 256f), logo);
-						if (GUI.Button(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height / 2 - 30), 400f, 50f), "HOST"))
+						GUI.DrawTexture(new Rect(Screen.width / 2 - 128 * 2, Screen.height / 2 - 128, 512f, 256f), logo);
+						if (GUI.Button(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 30, 400f, 50f), "HOST"))
 						{
 							isHost = true;
 							socket.Listen(new UdpSocketHandle(HandleNetwork), 9696);
@@ -101,9 +101,9 @@ class Manager : MonoBehaviour
 							spawn = true;
 							status = 2;
 						}						
-						GUILayout.BeginHorizontal(new GUILayoutOption[0]);
-						ipStr = GUI.TextField(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height / 2 + 30), 300f, 50f), ipStr, 15);
-						if (GUI.Button(new Rect((float)(Screen.width / 2 + 100), (float)(Screen.height / 2 + 30), 100f, 50f), "JOIN"))
+						GUILayout.BeginHorizontal();
+						ipStr = GUI.TextField(new Rect(Screen.width / 2 - 200, Screen.height / 2 + 30, 300f, 50f), ipStr, 15);
+						if (GUI.Button(new Rect(Screen.width / 2 + 100, Screen.height / 2 + 30, 100f, 50f), "JOIN"))
 						{
 							socket.Listen(new UdpSocketHandle(HandleNetwork), 0);
 							IPAddress address = null;
@@ -119,38 +119,38 @@ class Manager : MonoBehaviour
 					break;
 
 					case 1:
-						GUILayout.Label(message, new GUILayoutOption[0]);
+						GUILayout.Label(message);
 					break;
 
 					case 2:
 						if (connection == false)
 						{
-							GUI.Box(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height / 2 - 25), 400f, 50f), Environment.NewLine + "WAITING FOR CONNECTION");
+							GUI.Box(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 25, 400f, 50f), Environment.NewLine + "WAITING FOR CONNECTION");
 						}
 						else
 						{
-							GUILayout.BeginHorizontal(new GUILayoutOption[0]);
+							GUILayout.BeginHorizontal();
 							if (Event.current.keyCode == KeyCode.Return && Event.current.type == EventType.KeyDown)
 							{
 								socket.Send(remoteEp, Encoding.UTF8.GetBytes("c" + chatStr));
 								AddChatMessage(">> " + chatStr);
 								chatStr = string.Empty;
 							}
-							chatStr = GUILayout.TextField(chatStr, 100, new GUILayoutOption[0]);
+							chatStr = GUILayout.TextField(chatStr, 100);
 							GUILayout.EndHorizontal();
 							if (chatMsgs.Count != 0)
 							{
 								foreach (string str2 in chatMsgs)
 								{
-									GUILayout.Label(str2, new GUILayoutOption[0]);
+									GUILayout.Label(str2);
 								}
 							}							
 						}
 					break;
 						
 					case 3:
-						GUI.Box(new Rect((float)(Screen.width / 2 - 200), (float)(Screen.height / 2 - 25), 400f, 50f), Environment.NewLine + "CONNECTION TIMED OUT");
-						if (GUI.Button(new Rect((float)(Screen.width / 2 - 100), (float)(Screen.height / 2 + 25), 200f, 50f), "OK"))
+						GUI.Box(new Rect(Screen.width / 2 - 200, Screen.height / 2 - 25, 400f, 50f), Environment.NewLine + "CONNECTION TIMED OUT");
+						if (GUI.Button(new Rect(Screen.width / 2 - 100, Screen.height / 2 + 25, 200f, 50f), "OK"))
 						{
 							status = 0;
 						}
