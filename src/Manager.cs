@@ -140,9 +140,9 @@ class Manager : MonoBehaviour
 							GUILayout.EndHorizontal();
 							if (chatMsgs.Count != 0)
 							{
-								foreach (string str2 in chatMsgs)
+								foreach (string chatMsg in chatMsgs)
 								{
-									GUILayout.Label(str2);
+									GUILayout.Label(chatMsg);
 								}
 							}							
 						}
@@ -169,8 +169,8 @@ class Manager : MonoBehaviour
 	{
 		if (connection == true)
 		{
-			byte[] dmp = { (byte)1 };
-			socket.Send(remoteEp, dmp);
+			byte[] keepAlive = { (byte)1 };
+			socket.Send(remoteEp, keepAlive);
 		}
 	}
 
