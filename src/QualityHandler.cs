@@ -8,11 +8,11 @@ class QualityHandler : MonoBehaviour
 	{
 		if (PlayerPrefs.GetString("fxaa") == "false")
 		{
-			((AntialiasingAsPostEffect)base.GetComponent(typeof(AntialiasingAsPostEffect))).enabled = false;
+			base.GetComponent<AntialiasingAsPostEffect>().enabled = false;
 		}
 		if (PlayerPrefs.GetString("ssao") == "false")
 		{
-			((SSAOEffect)base.GetComponent(typeof(SSAOEffect))).enabled = false;
+			base.GetComponent<SSAOEffect>().enabled = false;
 		}
 	}
 }

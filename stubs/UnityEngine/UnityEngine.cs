@@ -51,11 +51,6 @@ namespace UnityEngine
 		{
 			return this.gameObject.GetComponent<T>();
 		}
-
-		public Component GetComponent(Type type)
-		{
-			return this.gameObject.GetComponent(type);
-		}
 	}
 
 	public class Behaviour : Component
