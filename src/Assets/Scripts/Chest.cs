@@ -75,7 +75,7 @@ class Chest : MonoBehaviour{
 		}
 
 		if(this.numbs[0] == 0 && this.numbs[1] == 2 && this.numbs[2] == 2 && this.numbs[3] == 5){
-			this.manager.Control((uint)3, null);
+			this.manager.Control(3, null);
 
 			this.isOpen = false;
 		}

@@ -76,7 +76,7 @@ class ChestX : MonoBehaviour{
 		
 		if(this.numbs[0] == 7 && this.numbs[1] == 6 && this.numbs[2] == 5 && this.numbs[3] == 8
 		   && this.numbs[4] == 4 && this.numbs[5] == 5 && this.numbs[6] == 5){
-			this.manager.Control((uint)7, null);
+			this.manager.Control(7, null);
 
 			this.isOpen = false;
 		}

@@ -19,7 +19,7 @@ class Paper : MonoBehaviour{
 			        Environment.NewLine + this.paperStr);
 
 			if(GUI.Button(new Rect((Screen.width/2) - 100, (Screen.height/2) + 175, 200, 50), "GOT IT")){
-				this.manager.Control((uint)5, null);
+				this.manager.Control(5, null);
 				this.isOpen = false;
 			}
 		}
