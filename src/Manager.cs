@@ -419,8 +419,8 @@ class Manager : MonoBehaviour
 					else if (((int)arg == 3) && (keyTaken == true))
 					{
 						normal.Control(id, arg);
-						byte[] nd = { (byte)'{', (byte)5 };
-						socket.Send(remoteEp, nd);
+						byte[] endMsg = { (byte)'{', (byte)5 };
+						socket.Send(remoteEp, endMsg);
 						end = true;
 					}
 					else if ((int)arg != 3)
@@ -441,8 +441,8 @@ class Manager : MonoBehaviour
 					{
 						return;
 					}
-					byte[] d = { (byte)'{', (byte)1 };
-					socket.Send(remoteEp, d);
+					byte[] lightMsg = { (byte)'{', (byte)1 };
+					socket.Send(remoteEp, lightMsg);
 					turnFinished = true;
 					Debug.Log("light switch (end)");
 			break;
@@ -462,8 +462,8 @@ class Manager : MonoBehaviour
 					{
 						return;
 					}
-					byte[] p = { (byte)'{', (byte)2 };
-					socket.Send(remoteEp, p);
+					byte[] chestMsg = { (byte)'{', (byte)2 };
+					socket.Send(remoteEp, chestMsg);
 					turnFinished = false;
 					mouse = true;
 					Debug.Log("chest back (end)");
@@ -485,8 +485,8 @@ class Manager : MonoBehaviour
 					{
 						return;
 					}
-					byte[] da = { (byte)'{', (byte)3 };
-					socket.Send(remoteEp, da);
+					byte[] paperMsg = { (byte)'{', (byte)3 };
+					socket.Send(remoteEp, paperMsg);
 					silent.Control(3);
 					turnFinished = true;
 					mouse = true;
@@ -504,8 +504,8 @@ class Manager : MonoBehaviour
 			case 7:
 
 					Debug.Log("case back (begin)");
-					byte[] cn = { (byte)'{', (byte)4 };
-					socket.Send(remoteEp, cn);
+					byte[] caseMsg = { (byte)'{', (byte)4 };
+					socket.Send(remoteEp, caseMsg);
 					turnFinished = true;
 					mouse = true;
 					Debug.Log("case back (end)");
