@@ -63,7 +63,7 @@ class ChestX : MonoBehaviour{
 				this.AddNumber(0);
 			}
 			if(GUI.Button(new Rect((Screen.width/2) + 75, (Screen.height/2) + 150, 100, 50), "CL")){
-				this.X ();
+				this.Clear ();
 			}
 		}
 	}
@@ -86,7 +86,7 @@ class ChestX : MonoBehaviour{
 		}
 	}
 	
-	void X(){
+	void Clear(){
 		this.numbs.Clear();
 		this.msg = "Please re-enter the password!";
 	}
