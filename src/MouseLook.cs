@@ -10,7 +10,7 @@ public class MouseLook : MonoBehaviour
 		MouseY
 	}
 
-	public MouseLook.RotationAxes axes = MouseLook.RotationAxes.MouseXAndY;
+	public RotationAxes axes = RotationAxes.MouseXAndY;
 	public float sensitivityX = 15f;
 	public float sensitivityY = 15f;
 	public float minimumX = -360f;
@@ -21,14 +21,14 @@ public class MouseLook : MonoBehaviour
 
 	private void Update()
 	{
-		if (this.axes == MouseLook.RotationAxes.MouseXAndY)
+		if (this.axes == RotationAxes.MouseXAndY)
 		{
 			float y = this.transform.localEulerAngles.y + Input.GetAxis("Mouse X") * this.sensitivityX;
 			this.rotationY += Input.GetAxis("Mouse Y") * this.sensitivityY;
 			this.rotationY = Mathf.Clamp(this.rotationY, this.minimumY, this.maximumY);
 			this.transform.localEulerAngles = new Vector3(-this.rotationY, y, 0f);
 		}
-		else if (this.axes == MouseLook.RotationAxes.MouseX)
+		else if (this.axes == RotationAxes.MouseX)
 		{
 			this.transform.Rotate(0f, Input.GetAxis("Mouse X") * this.sensitivityX, 0f);
 		}
