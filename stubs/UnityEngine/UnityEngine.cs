@@ -374,10 +374,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class GUILayoutOption
-	{
-	}
-
 	public static class GUI
 	{
 		public static void Box(Rect position, string text)
@@ -409,7 +405,7 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void BeginHorizontal(params GUILayoutOption[] options)
+		public static void BeginHorizontal()
 		{
 		}
 
@@ -417,12 +413,12 @@ namespace UnityEngine
 		{
 		}
 
-		public static void Label(string text, params GUILayoutOption[] options)
+		public static void Label(string text)
 		{
 			Engine.Show("label", text);
 		}
 
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options)
+		public static string TextField(string text, int maxLength)
 		{
 			return Engine.Field(text, maxLength);
 		}
